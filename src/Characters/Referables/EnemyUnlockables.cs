@@ -1,0 +1,15 @@
+using RoR2;
+
+namespace EnemiesExpanded.Characters.Referables
+{
+    public static class EnemyUnlockables
+    {
+        public static UnlockableDef tickLog;
+
+        public static void Init()
+        {
+            // The second string matches the VCRTICK_UNLOCKABLE text key added in EnemyTokens.
+            tickLog = Modules.Content.CreateAndAddUnlockbleDef("Log.Tick", "VCRTICK_UNLOCKABLE");
+        }
+    }
+}
