@@ -2,7 +2,6 @@ using EnemiesExpanded.Modules.Characters;
 using R2API;
 using RoR2;
 using RoR2.ContentManagement;
-using RoR2.ExpansionManagement;
 using RoR2.Skills;
 using System;
 using System.Collections;
@@ -13,8 +12,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Object = UnityEngine.Object;
 using System.Runtime.CompilerServices;
-using RoR2.UI;
-using UnityEngine.Events;
 
 namespace EnemiesExpanded.Modules {
     /// <summary>

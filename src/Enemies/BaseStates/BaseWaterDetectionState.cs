@@ -4,7 +4,6 @@ using EntityStates;
 using RoR2;
 using UnityEngine;
 using UnityEngine.Networking;
-using EntityStates.Engi.EngiWeapon;
 
 namespace EnemiesExpanded.Enemies.BaseStates
 {

@@ -1,6 +1,4 @@
-using HG;
 using RoR2;
-using RoR2.Artifacts;
 using RoR2.CharacterAI;
 using RoR2.Navigation;
 using UnityEngine;
@@ -9,7 +7,6 @@ using RoR2.Projectile;
 using RoR2.Skills;
 using static RoR2.CharacterAI.BaseAI;
 using static RoR2.CharacterAI.AISkillDriver;
-using RoR2.ExpansionManagement;
 using EnemiesExpanded.Modules;
 
 namespace EnemiesExpanded.Enemies.Tick
