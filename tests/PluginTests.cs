@@ -12,6 +12,7 @@ using RoR2.Skills;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using Xunit;
+using Language = RoR2.Localization.Language;
 
 public class PluginTests : HostTest
 {
@@ -131,6 +132,17 @@ public class PluginTests : HostTest
         string file = File.ReadAllText(Path.Combine("BepInEx", "config", EnemiesExpandedPlugin.MODUID + ".cfg"));
         Assert.Contains("[Enemies]", file);
         Assert.Contains("Enable Thqwarp = True", file);
+    }
+
+    [Fact]
+    public void TheTicksTokensShowTheirTexts()
+    {
+        CharacterBody body = Pack.bodyPrefabs.Single().GetComponent<CharacterBody>();
+        Assert.Equal("Thqwarp", Language.GetString(body.baseNameToken));
+        Assert.Equal("The Chosen One", Language.GetString(body.subtitleNameToken));
+        Assert.Equal("Straight Thqwarping it.", Language.GetString(EnemyExpandedAssets.tickFamily.selectionChatString));
+        Assert.Equal("Monster Log: Thqwarp", Language.GetString(EnemyUnlockables.tickLog.nameToken));
+        Assert.StartsWith("//-- RECOVERED COMMS AUDIO", Language.GetString(body.baseNameToken.Replace("_NAME", "_LORE")));
     }
 
     [Fact]

@@ -8,8 +8,8 @@ namespace EnemiesExpanded.Characters.Referables
 
         public static void Init()
         {
-            // The second string matches the VCRTICK_UNLOCKABLE text key added in EnemyTokens.
-            tickLog = Modules.Content.CreateAndAddUnlockbleDef("Log.Tick", "VCRTICK_UNLOCKABLE");
+            // The second string matches the WELRERENTICK_UNLOCKABLE text key added in EnemyTokens.
+            tickLog = Modules.Content.CreateAndAddUnlockbleDef("Log.Tick", "WELRERENTICK_UNLOCKABLE");
         }
     }
 }
