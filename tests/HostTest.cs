@@ -40,6 +40,26 @@ public abstract class HostTest : IDisposable
         return tick;
     }
 
+    /// <summary>A live sphere collider on a layer, such as a wall or water.</summary>
+    protected GameObject Sphere(int layer, Vector3 position, float radius)
+    {
+        var sphere = new GameObject("sphere") { layer = layer };
+        sphere.transform.position = position;
+        sphere.AddComponent<SphereCollider>().radius = radius;
+        spawned.Add(sphere);
+        return sphere;
+    }
+
+    /// <summary>Holds the grab input for one skill use, as the AI's Grab driver would.</summary>
+    protected static void Grab(GameObject tick)
+    {
+        tick.GetComponent<InputBankTest>().skill1.down = true;
+        Simulation.Step(3);
+        tick.GetComponent<InputBankTest>().skill1.down = false;
+    }
+
+    protected static void AssertNear(Vector3 expected, Vector3 actual) => Assert.True(Vector3.Distance(expected, actual) < 0.01f, $"{actual} is not near {expected}");
+
     protected static void Steps(float seconds) => Simulation.Step((int)Math.Round(seconds * 60));
     protected static EntityStateMachine Machine(GameObject body, string name) => EntityStateMachine.FindByCustomName(body, name);
     protected static T Component<T>(GameObject body) => body.GetComponent<T>();
