@@ -20,7 +20,7 @@ namespace EntityStates
     public class EntityState
     {
         public EntityStateMachine outer;
-        public float fixedAge, age;
+        public float fixedAge;
 
         protected GameObject gameObject => outer.gameObject;
         protected Transform transform => outer.transform;
@@ -38,7 +38,7 @@ namespace EntityStates
         public virtual void OnEnter() { }
         public virtual void OnExit() { }
         public virtual void FixedUpdate() => fixedAge += Time.fixedDeltaTime;
-        public virtual void Update() => age += Time.deltaTime;
+        public virtual void Update() { }
         public virtual InterruptPriority GetMinimumInterruptPriority() => InterruptPriority.Any;
         public virtual void OnSerialize(NetworkWriter writer) { }
         public virtual void OnDeserialize(NetworkReader reader) { }

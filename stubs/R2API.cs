@@ -87,8 +87,8 @@ namespace R2API
 
 namespace R2API.Utils
 {
-    public enum CompatibilityLevel { NoNeedForSync, EveryoneMustHaveMod }
-    public enum VersionStrictness { DifferentModVersionsAreOk, EveryoneNeedSameModVersion }
+    public enum CompatibilityLevel { EveryoneMustHaveMod }
+    public enum VersionStrictness { EveryoneNeedSameModVersion }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly)]
     public class NetworkCompatibility : Attribute

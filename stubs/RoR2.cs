@@ -11,7 +11,7 @@ using UnityEngine.Networking;
 
 namespace RoR2
 {
-    public enum TeamIndex { None = -1, Neutral, Player, Monster }
+    public enum TeamIndex { None = -1, Player, Monster }
 
     public struct TeamMask
     {
@@ -36,8 +36,8 @@ namespace RoR2
     }
 
     public enum HullClassification { Human }
-    public enum DamageType { Generic, BypassArmor }
-    public enum DamageColorIndex { Default, WeakPoint }
+    public enum DamageType { BypassArmor }
+    public enum DamageColorIndex { WeakPoint }
     public enum AttackerFiltering { Default, NeverHitSelf }
 
     public class BuffDef : ScriptableObject

@@ -164,7 +164,6 @@ namespace UnityEngine
         public GameObject gameObject;
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -321,7 +320,6 @@ namespace UnityEngine
     {
         public static float fixedDeltaTime = 1f / 60f;
         public static float deltaTime;
-        public static float time;
     }
 
     /// <summary>
@@ -340,7 +338,6 @@ namespace UnityEngine
                 foreach (string message in new[] { "FixedUpdate", "Update" })
                     foreach (MonoBehaviour b in GameObject.LiveComponents<MonoBehaviour>())
                         if (b.enabled && !b.destroyed && b.gameObject.live) b.Call(message);
-                Time.time += Time.fixedDeltaTime;
             }
         }
     }
