@@ -65,7 +65,11 @@ namespace EntityStates
 
         protected Ray GetAimRay() => inputBank ? new Ray(inputBank.aimOrigin, inputBank.aimDirection) : new Ray(transform.position, transform.forward);
 
-        protected TeamIndex GetTeam() => gameObject.GetComponent<TeamComponent>() is TeamComponent team && team ? team.teamIndex : TeamIndex.None;
+        protected TeamIndex GetTeam()
+        {
+            TeamComponent team = gameObject.GetComponent<TeamComponent>();
+            return team ? team.teamIndex : TeamIndex.None;
+        }
     }
 
     public class BaseState : EntityState

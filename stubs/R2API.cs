@@ -52,10 +52,10 @@ namespace R2API
             }
 
             /// <summary>The stand-in game has no stage family pools, so addToFamilies changes nothing.</summary>
-            public static void AddNewMonsterToStage(DirectorCardHolder monsterCard, bool addToFamilies, Stage stage, string customStageName = "") =>
+            public static void AddNewMonsterToStage(DirectorCardHolder monsterCard, bool addToFamilies, Stage stage, string customStageName) =>
                 changes.Add((StageName(stage, customStageName), monsterCard, null));
 
-            public static void RemoveExistingMonsterFromStage(string monsterName, Stage stage, string customStageName = "") =>
+            public static void RemoveExistingMonsterFromStage(string monsterName, Stage stage, string customStageName) =>
                 changes.Add((StageName(stage, customStageName), null, monsterName));
         }
     }

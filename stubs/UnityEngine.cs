@@ -29,13 +29,13 @@ namespace UnityEngine
         public static void Destroy(Object obj)
         {
             if (!Alive(obj)) return;
-            if (obj is Component c && !(c is Transform))
+            if (obj is Component c)
             {
                 c.destroyed = true;
                 c.gameObject.components.Remove(c);
                 return;
             }
-            GameObject g = obj as GameObject ?? ((Transform)obj).gameObject;
+            var g = (GameObject)obj;
             foreach (Transform child in g.transform.children.ToArray()) Destroy(child.gameObject);
             g.transform.SetParent(null);
             foreach (Component k in g.components) k.destroyed = true;
@@ -138,7 +138,7 @@ namespace UnityEngine
             }
         }
 
-        internal static IEnumerable<T> LiveComponents<T>() => all.ToArray().Where(g => g.live).SelectMany(g => g.components.OfType<T>());
+        internal static T[] LiveComponents<T>() => all.Where(g => g.live).SelectMany(g => g.components.OfType<T>()).ToArray();
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
