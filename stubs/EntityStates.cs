@@ -31,7 +31,6 @@ namespace EntityStates
         protected ModelLocator modelLocator => gameObject.GetComponent<ModelLocator>();
         protected RigidbodyMotor rigidbodyMotor => gameObject.GetComponent<RigidbodyMotor>();
         protected RigidbodyDirection rigidbodyDirection => gameObject.GetComponent<RigidbodyDirection>();
-        protected CharacterMotor characterMotor => gameObject.GetComponent<CharacterMotor>();
         protected RailMotor railMotor => gameObject.GetComponent<RailMotor>();
         protected CameraTargetParams cameraTargetParams => gameObject.GetComponent<CameraTargetParams>();
 

@@ -143,7 +143,6 @@ namespace RoR2
         public UnlockableDef logUnlockableDef;
     }
 
-    public class CharacterMotor : MonoBehaviour { }
     public class RailMotor : MonoBehaviour { }
 
     public class CameraTargetParams : MonoBehaviour

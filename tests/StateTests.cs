@@ -126,6 +126,20 @@ public class StateTests : HostTest
     }
 
     [Fact]
+    public void RideHoldsTheMotorStillAndEndsWhenTheRiddenBodyIsDestroyed()
+    {
+        GameObject tick = FlyingTick();
+        Component<InputBankTest>(tick).moveVector = new Vector3(0, 0, 1);
+        GameObject beetle = Spawn("BeetleBody", TeamIndex.Player, new Vector3(0, 0, 6));
+        Grab(tick);
+        Steps(1);
+        Assert.Equal(Vector3.zero, Component<RigidbodyMotor>(tick).moveVector);
+        Object.Destroy(beetle);
+        Steps(0.05f);
+        Assert.IsType<AnimatedFlyState>(Machine(tick, "Body").state);
+    }
+
+    [Fact]
     public void RideOnABodyWithoutAHeadAttachesToItsCore()
     {
         GameObject tick = FlyingTick();

@@ -148,7 +148,7 @@ namespace EnemiesExpanded.Enemies.BaseStates
             // authority.
             if (riddenBody.healthComponent.alive)
             {
-                if (base.isAuthority && base.characterMotor)
+                if (base.isAuthority && base.rigidbodyMotor)
                 {
                     rigidbodyMotor.moveVector = Vector3.zero;
                     if (riddenCollider != null && _anchor != null)
