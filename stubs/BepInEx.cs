@@ -94,8 +94,9 @@ namespace BepInEx.Configuration
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
         {
             var entry = new ConfigEntry<T> { Value = defaultValue };
+            // A value that can't be read keeps the default, which is written back.
             if (values.TryGetValue((section, key), out string text))
-                entry.Value = (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
+                try { entry.Value = (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text); } catch (Exception) { }
             values[(section, key)] = Convert.ToString(entry.Value, CultureInfo.InvariantCulture);
             bound.Add((section, key, description));
             Directory.CreateDirectory(Path.GetDirectoryName(path));
