@@ -162,19 +162,19 @@ public class StateTests : HostTest
         Assert.IsType<Idle>(weapon.state);
         while (!(weapon.state is TickExplode)) Simulation.Step();
         var explode = (TickExplode)weapon.state;
-        Assert.Equal(80f, ridden.health);
+        Steps(0.45f);
+        Assert.Equal((explode, 80f), (weapon.state, ridden.health));
 
-        Simulation.Step();
+        Steps(0.1f);
+        Assert.IsType<Idle>(weapon.state);
         Assert.Equal((80 - 17 * Component<CharacterBody>(tick).damage, 80f, 35f), (ridden.health, outside.health, ally.health));
         AssertNear(Component<CharacterBody>(tick).corePosition, explode.explosionEffect.transform.position);
         Assert.Contains(("Play_scav_attack2_explode", tick), AkSoundEngine.playing.Values);
 
-        Simulation.Step();
-        Assert.False(ridden.alive);
-        Steps(0.45f);
-        Assert.IsType<TickExplode>(weapon.state);
-        Steps(0.1f);
-        Assert.IsType<Idle>(weapon.state);
+        // One blast a ride: the ride goes on, and the Weapon machine is not sent again.
+        Steps(1);
+        Assert.Equal((80 - 17 * Component<CharacterBody>(tick).damage, typeof(Idle)), (ridden.health, weapon.state.GetType()));
+        Assert.IsType<TickGrabbingState>(Machine(tick, "Body").state);
     }
 
     class CountingTimedState : ExampleTimedSkillState

@@ -14,6 +14,7 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
     {
         private uint loopSfx;
         private float grabIdleBlendVal;
+        private bool explodeSent;
 
         public override void OnEnter()
         {
@@ -38,10 +39,11 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
 
             GetModelAnimator().SetFloat("IdleBlend", grabIdleBlendVal);
 
-            // This is checked every tick after four seconds, so the explosion state may be set
-            // more than once while riding goes on.
-            if (fixedAge >= 4 && isAuthority)
+            // The explosion state is set once, at four seconds; setting it again would replace the
+            // running one, whose exit fires the blast.
+            if (fixedAge >= 4 && isAuthority && !explodeSent)
             {
+                explodeSent = true;
                 EntityStateMachine.FindByCustomName(gameObject, "Weapon").SetNextState(new TickExplode());
             }
         }
