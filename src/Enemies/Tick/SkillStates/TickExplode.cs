@@ -47,7 +47,7 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
 
         /// <summary>
         /// The blast and effect are made here, not in OnEnter, so they happen once whenever the
-        /// state is left, including when interrupted.
+        /// state is left, including when interrupted; only the authority fires the blast.
         /// </summary>
         public override void OnExit()
         {
@@ -73,7 +73,7 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
 
             Util.PlaySound("Play_scav_attack2_explode", gameObject);
 
-            attack.Fire();
+            if (isAuthority) attack.Fire();
 
             base.OnExit();
         }

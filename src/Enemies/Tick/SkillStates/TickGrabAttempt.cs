@@ -53,11 +53,11 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
         public override void FixedUpdate()
         {
             CharacterBody grabbedBody = FireOverlap();
-            if(grabbedBody != null)
+            if(isAuthority && grabbedBody != null)
             {
                 Util.PlaySound("Play_Tick_Grab", gameObject);
-                // A hit is acted on on any peer, while the timeout below is left to the authority
-                // alone.
+                // A hit, like the timeout below, is acted on by the authority alone; other peers
+                // get the riding state through network sync.
                 outer.SetNextState(new TickGrabbingState() { riddenBody = grabbedBody });
             }
             else if (isAuthority && fixedAge >= duration)
