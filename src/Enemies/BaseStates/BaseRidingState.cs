@@ -90,8 +90,8 @@ namespace EnemiesExpanded.Enemies.BaseStates
         }
 
         /// <summary>
-        /// Distances are measured on the body prefab's hurtboxes, but the index returned is used in
-        /// the live body's hurtbox array, so both must hold hurtboxes in the same order.
+        /// The body prefab's hurtboxes give the indices, but distances are measured on the live
+        /// body's hurtboxes at those indices, so both must hold hurtboxes in the same order.
         /// </summary>
         private UnityEngine.Collider findClosestHurtbox()
         {
@@ -119,7 +119,7 @@ namespace EnemiesExpanded.Enemies.BaseStates
                         hurtboxint = i;
                         continue;
                     }
-                    if (Vector3.Distance(hurtBox.transform.position, base.transform.position) < Vector3.Distance(hurtboxes[hurtboxint].transform.position, base.transform.position))
+                    if (Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[i].transform.position, base.transform.position) < Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[hurtboxint].transform.position, base.transform.position))
                     {
                         hurtboxint = i;
                         continue;

@@ -76,7 +76,7 @@ namespace EnemiesExpanded.Enemies.Referables
             // synchronously.
             tickMatOuter.SetTexture("_FresnelRamp", Addressables.LoadAssetAsync<Texture>("RoR2/Base/Common/ColorRamps/texRampArcaneCircle.png").WaitForCompletion());
             tickMatOuter.SetTexture("_FlowTex", Addressables.LoadAssetAsync<Texture>("RoR2/Base/Common/TiledTextures/texCloudOrganic1.png").WaitForCompletion());
-            tickMatOuter.SetTexture("_FlowHeightMap", Addressables.LoadAssetAsync<Texture>("RoR2/Base/Common/TiledTextures/texCloudOrganicNormal.png").WaitForCompletion());
+            tickMatOuter.SetTexture("_FlowHeightmap", Addressables.LoadAssetAsync<Texture>("RoR2/Base/Common/TiledTextures/texCloudOrganicNormal.png").WaitForCompletion());
             tickMatOuter.SetTexture("_FlowHeightRamp", Addressables.LoadAssetAsync<Texture>("RoR2/DLC2/Chef/texChefOilDecalRamp.png").WaitForCompletion());
             
             tickMatInner = _assetBundle.LoadAsset<Material>("matTickInner");
