@@ -34,7 +34,7 @@ namespace EnemiesExpanded.Modules
             new StageSpawnInfo("snowtime_highcharity", 0),
             new StageSpawnInfo("snowtime_icefields", 0),
         };
-        public static List<StageSpawnInfo> fuckassTickStage = new List<StageSpawnInfo>()
+        public static List<StageSpawnInfo> meridianTickStageList = new List<StageSpawnInfo>()
         {
             new StageSpawnInfo("meridian", 0)
         };
@@ -89,7 +89,7 @@ namespace EnemiesExpanded.Modules
                 CreateDirectorCard(CreateSpawnCard("cscTick", TickEnemy.instance.masterName, 10, MapNodeGroup.GraphType.Air, HullClassification.Human), tickStageList, 3, EnemyExpandedAssets.tickFamily);
                 // Meridian gets its own card with a cost of 2 instead of 10 and a weight of 10
                 // instead of 3, so ticks are cheaper and picked more often there.
-                CreateDirectorCard(CreateSpawnCard("cscTickMeridian", TickEnemy.instance.masterName, 2, MapNodeGroup.GraphType.Air, HullClassification.Human), fuckassTickStage, 10, EnemyExpandedAssets.tickFamily);
+                CreateDirectorCard(CreateSpawnCard("cscTickMeridian", TickEnemy.instance.masterName, 2, MapNodeGroup.GraphType.Air, HullClassification.Human), meridianTickStageList, 10, EnemyExpandedAssets.tickFamily);
             }
 
             // This runs whatever the config says.
@@ -104,20 +104,19 @@ namespace EnemiesExpanded.Modules
         /// </summary>
         public static void AddToFamily(DirectorCardCategorySelection inputFamily, DirectorCard card, string categoryName)
         {
-            int num = -1;
-            num = inputFamily.FindCategoryIndexByName(categoryName);
-            if (num < 0)
+            int categoryIndex = inputFamily.FindCategoryIndexByName(categoryName);
+            if (categoryIndex < 0)
             {
                 return;
             }
-            inputFamily.AddCard(num, card);
+            inputFamily.AddCard(categoryIndex, card);
         }
         /// <summary>
         /// One DirectorCard instance is shared by the mix-enemy pool, the family and every listed
         /// stage. category.ToString() (e.g. "BasicMonsters") must equal a category name in each
         /// selection, or that selection is skipped.
         /// </summary>
-        public static void CreateDirectorCard(SpawnCard inputSpawnCard, List<StageSpawnInfo> stageList, int weight, DirectorCardCategorySelection familyCard, DirectorAPI.MonsterCategory category = DirectorAPI.MonsterCategory.BasicMonsters)
+        public static void CreateDirectorCard(SpawnCard inputSpawnCard, List<StageSpawnInfo> stageList, int weight, DirectorCardCategorySelection family, DirectorAPI.MonsterCategory category = DirectorAPI.MonsterCategory.BasicMonsters)
         {
             DirectorCard directorCardFromSpawnCard = new DirectorCard
             {
@@ -134,30 +133,25 @@ namespace EnemiesExpanded.Modules
                 MonsterCategory = category
             };
 
-            int num = -1;
-
             // This loads synchronously and blocks until the asset is available.
             DirectorCardCategorySelection dccsMixEnemy = Addressables.LoadAssetAsync<DirectorCardCategorySelection>("RoR2/Base/MixEnemy/dccsMixEnemy.asset").WaitForCompletion();
-            num = FindCategoryIndexByName(dccsMixEnemy, category.ToString());
-            if (num >= 0)
+            int categoryIndex = FindCategoryIndexByName(dccsMixEnemy, category.ToString());
+            if (categoryIndex >= 0)
             {
-                dccsMixEnemy.AddCard(num, directorCardFromSpawnCard);
+                dccsMixEnemy.AddCard(categoryIndex, directorCardFromSpawnCard);
             }
-            foreach (var family in new[] { familyCard })
-            {
-                AddToFamily(family, directorCardFromSpawnCard, category.ToString());
-            }
+            AddToFamily(family, directorCardFromSpawnCard, category.ToString());
             foreach (var stage in stageList)
             {
-                var oldStageName = stage.GetStageName();
+                var stageName = stage.GetStageName();
                 // A throwaway SceneDef is made only so GetStageEnumFromSceneDef can map the name
                 // to a stage value. The raw name is passed as well, for stages the enum does not
                 // cover.
-                var newStage = ScriptableObject.CreateInstance<SceneDef>();
-                newStage.baseSceneNameOverride = oldStageName;
+                var sceneDef = ScriptableObject.CreateInstance<SceneDef>();
+                sceneDef.baseSceneNameOverride = stageName;
                 // Passing false keeps this per-stage card out of stage family pools; the family
                 // card was already added above.
-                DirectorAPI.Helpers.AddNewMonsterToStage(directorCardHolder, false, DirectorAPI.GetStageEnumFromSceneDef(newStage), oldStageName);
+                DirectorAPI.Helpers.AddNewMonsterToStage(directorCardHolder, false, DirectorAPI.GetStageEnumFromSceneDef(sceneDef), stageName);
             }
         }
         /// <summary>
@@ -166,22 +160,22 @@ namespace EnemiesExpanded.Modules
         /// </summary>
         public static CharacterSpawnCard CreateSpawnCard(string name, string masterName, int cost, MapNodeGroup.GraphType nodeType = MapNodeGroup.GraphType.Ground, HullClassification hullSize = HullClassification.Human)
         {
-            GameObject tempPrefab = ContentPacks.masterPrefabs.FirstOrDefault((GameObject x) => x.name == masterName);
-            CharacterSpawnCard tempSpawnCard = ScriptableObject.CreateInstance<CharacterSpawnCard>();
-            tempSpawnCard.name = name;
-            tempSpawnCard.prefab = tempPrefab;
-            tempSpawnCard.hullSize = hullSize;
-            tempSpawnCard.nodeGraphType = nodeType;
-            tempSpawnCard.directorCreditCost = cost;
-            tempSpawnCard.noElites = false;
-            tempSpawnCard.occupyPosition = true;
-            tempSpawnCard.sendOverNetwork = true;
-            tempSpawnCard.forbiddenAsBoss = false;
-            tempSpawnCard.requiredFlags = NodeFlags.None;
-            tempSpawnCard.loadout = new SerializableLoadout { };
+            GameObject masterPrefab = ContentPacks.masterPrefabs.FirstOrDefault((GameObject x) => x.name == masterName);
+            CharacterSpawnCard spawnCard = ScriptableObject.CreateInstance<CharacterSpawnCard>();
+            spawnCard.name = name;
+            spawnCard.prefab = masterPrefab;
+            spawnCard.hullSize = hullSize;
+            spawnCard.nodeGraphType = nodeType;
+            spawnCard.directorCreditCost = cost;
+            spawnCard.noElites = false;
+            spawnCard.occupyPosition = true;
+            spawnCard.sendOverNetwork = true;
+            spawnCard.forbiddenAsBoss = false;
+            spawnCard.requiredFlags = NodeFlags.None;
+            spawnCard.loadout = new SerializableLoadout { };
             // Spawns never use nodes flagged NoCharacterSpawn.
-            tempSpawnCard.forbiddenFlags = NodeFlags.NoCharacterSpawn;
-            return tempSpawnCard;
+            spawnCard.forbiddenFlags = NodeFlags.NoCharacterSpawn;
+            return spawnCard;
 
         }
         public static void RemoveEnemyCard(string enemyName, List<StageSpawnInfo> stageList)
@@ -189,10 +183,10 @@ namespace EnemiesExpanded.Modules
 
             foreach (var stage in stageList)
             {
-                var oldStageName = stage.GetStageName();
-                var newStage = ScriptableObject.CreateInstance<SceneDef>();
-                newStage.baseSceneNameOverride = oldStageName;
-                DirectorAPI.Helpers.RemoveExistingMonsterFromStage(enemyName, DirectorAPI.GetStageEnumFromSceneDef(newStage), oldStageName);
+                var stageName = stage.GetStageName();
+                var sceneDef = ScriptableObject.CreateInstance<SceneDef>();
+                sceneDef.baseSceneNameOverride = stageName;
+                DirectorAPI.Helpers.RemoveExistingMonsterFromStage(enemyName, DirectorAPI.GetStageEnumFromSceneDef(sceneDef), stageName);
 
             }
         }
