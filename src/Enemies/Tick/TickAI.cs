@@ -22,18 +22,15 @@ namespace EnemiesExpanded.Enemies.Tick
         {
             GameObject master = Prefabs.CreateBlankMasterPrefab(bodyPrefab, masterName);
 
-            //Sets the CharacterMaster component of the master prefab into a variable we can use to edit it. 
-            CharacterMaster masterComponent = master.GetComponent<CharacterMaster>();
-
             //Creates a variable for Master.prefab's BaseAI for editing.
-            BaseAI newBaseAI = master.GetComponent<BaseAI>();
+            BaseAI baseAI = master.GetComponent<BaseAI>();
 
             //Modify some vars of our BaseAI, check out the comments to see what does what.
-            newBaseAI.aimVectorDampTime = 0.1f; //Some funny movement smoothing
-            newBaseAI.aimVectorMaxSpeed = 180; //Cap on turning speed
-            newBaseAI.fullVision = true; //Sees through walls
-            newBaseAI.xrayVision = true; //No line of sight needed.
-            newBaseAI.desiredSpawnNodeGraphType = RoR2.Navigation.MapNodeGroup.GraphType.Ground;
+            baseAI.aimVectorDampTime = 0.1f; //Some funny movement smoothing
+            baseAI.aimVectorMaxSpeed = 180; //Cap on turning speed
+            baseAI.fullVision = true; //Sees through walls
+            baseAI.xrayVision = true; //No line of sight needed.
+            baseAI.desiredSpawnNodeGraphType = RoR2.Navigation.MapNodeGroup.GraphType.Ground;
 
             AISkillDriver skillDriverGrab = master.AddComponent<AISkillDriver>();
             skillDriverGrab.customName = "Grab";
@@ -115,7 +112,7 @@ namespace EnemiesExpanded.Enemies.Tick
             skillDriverChaseFar.customName = "Chase Far";
             skillDriverChaseFar.skillSlot = SkillSlot.None;
             skillDriverChaseFar.requireSkillReady = false;
-            skillDriverChaseFar.minDistance = 00;
+            skillDriverChaseFar.minDistance = 0;
             // No upper distance, so a target farther than every other driver's range still selects
             // this one.
             skillDriverChaseFar.maxDistance = float.PositiveInfinity;

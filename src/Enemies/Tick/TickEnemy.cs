@@ -22,7 +22,7 @@ namespace EnemiesExpanded.Enemies.Tick
         /// Prefix shared by the name and subtitle language tokens, so the tokens must be registered
         /// with this same prefix.
         /// </summary>
-        public const string PREFIX = "WELREREN";
+        public const string PREFIX = EnemiesExpandedPlugin.DEVELOPER_PREFIX;
 
         public override string assetBundleName => "enemiesexpandedassetbundle";
         public override string bodyName => "TickBody";
@@ -217,7 +217,7 @@ namespace EnemiesExpanded.Enemies.Tick
         private void AddSecondarySkill()
         {
             Skills.CreateGenericSkillWithSkillFamily(bodyPrefab, SkillSlot.Secondary);
-            SkillDef speeedEpicGaming = Skills.CreateSkillDef(new SkillDefInfo
+            SkillDef speedDef = Skills.CreateSkillDef(new SkillDefInfo
 
             {
                 skillName = "TickSpeeeed",
@@ -248,7 +248,7 @@ namespace EnemiesExpanded.Enemies.Tick
                 forceSprintDuringState = true,
             });
 
-            Skills.AddSecondarySkills(bodyPrefab, speeedEpicGaming);
+            Skills.AddSecondarySkills(bodyPrefab, speedDef);
         }
 
         /// <summary>
@@ -257,7 +257,6 @@ namespace EnemiesExpanded.Enemies.Tick
         public override void InitializeSkins()
         {
             ModelSkinController skinController = prefabCharacterModel.gameObject.AddComponent<ModelSkinController>();
-            ChildLocator childLocator = prefabCharacterModel.GetComponent<ChildLocator>();
 
             CharacterModel.RendererInfo[] baseRendererInfos = prefabCharacterModel.baseRendererInfos;
 
