@@ -98,15 +98,15 @@ namespace EnemiesExpanded.Enemies.BaseStates
             if (riddenBody.hurtBoxGroup == null) return null;
             // Live instances carry the "(Clone)" suffix, which must be removed to find the prefab
             // in the catalog.
-            string prefabnametrim = riddenBody.hurtBoxGroup.mainHurtBox.healthComponent.gameObject.name;
-            prefabnametrim = prefabnametrim.Replace("(Clone)", "");
-            GameObject rriddenPrefab = BodyCatalog.FindBodyPrefab(prefabnametrim);
-            if(!rriddenPrefab) return null;
+            string prefabName = riddenBody.hurtBoxGroup.mainHurtBox.healthComponent.gameObject.name;
+            prefabName = prefabName.Replace("(Clone)", "");
+            GameObject riddenPrefab = BodyCatalog.FindBodyPrefab(prefabName);
+            if(!riddenPrefab) return null;
             HurtBox[] hurtboxes = null;
-            int hurtboxint = -1;
-            if (rriddenPrefab.GetComponentInChildren<HurtBoxGroup>())
+            int closestIndex = -1;
+            if (riddenPrefab.GetComponentInChildren<HurtBoxGroup>())
             {
-                hurtboxes = rriddenPrefab.GetComponentInChildren<HurtBoxGroup>().hurtBoxes;
+                hurtboxes = riddenPrefab.GetComponentInChildren<HurtBoxGroup>().hurtBoxes;
                 for (int i = 0; i < hurtboxes.Length; i++)
                 {
                     HurtBox hurtBox = hurtboxes[i];
@@ -114,19 +114,19 @@ namespace EnemiesExpanded.Enemies.BaseStates
                     {
                         continue;
                     }
-                    if (hurtboxint == -1)
+                    if (closestIndex == -1)
                     {
-                        hurtboxint = i;
+                        closestIndex = i;
                         continue;
                     }
-                    if (Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[i].transform.position, base.transform.position) < Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[hurtboxint].transform.position, base.transform.position))
+                    if (Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[i].transform.position, base.transform.position) < Vector3.Distance(riddenBody.hurtBoxGroup.hurtBoxes[closestIndex].transform.position, base.transform.position))
                     {
-                        hurtboxint = i;
+                        closestIndex = i;
                         continue;
                     }
                 }
             }
-            return riddenBody.hurtBoxGroup.hurtBoxes[hurtboxint].collider;
+            return riddenBody.hurtBoxGroup.hurtBoxes[closestIndex].collider;
         }
 
 
@@ -172,20 +172,20 @@ namespace EnemiesExpanded.Enemies.BaseStates
         {
             // Eases from the start point toward the anchor over about a third of a second, as
             // fixedAge * 3 reaches 1 at about 0.33 s.
-            Vector3 vector3 = Vector3.Lerp(_initialPosition, _anchor.transform.position, fixedAge * 3);
+            Vector3 targetPosition = Vector3.Lerp(_initialPosition, _anchor.transform.position, fixedAge * 3);
             // Moving only halfway toward the new target each call smooths the motion; rotation
             // moves a tenth of the way each call.
-            vector3 = Vector3.Lerp(_lastPosition, vector3, 0.5f);
-            rigidbodyMotor.rigid.MovePosition(vector3);
+            targetPosition = Vector3.Lerp(_lastPosition, targetPosition, 0.5f);
+            rigidbodyMotor.rigid.MovePosition(targetPosition);
             if (_modelTransform)
             {
-                _modelTransform.position = vector3;
+                _modelTransform.position = targetPosition;
                 Quaternion rot = Quaternion.Lerp(_lastRotation, _anchor.transform.rotation, 0.1f);
                 _modelTransform.rotation = rot;
                 rigidbodyDirection.aimDirection = _anchor.transform.forward;
                 _lastRotation = rot;
             }
-            _lastPosition = vector3;
+            _lastPosition = targetPosition;
         }
         /// <summary>
         /// Restores the layer and model locator and removes the anchor; destroying a null anchor
@@ -218,10 +218,10 @@ namespace EnemiesExpanded.Enemies.BaseStates
         public override void OnDeserialize(NetworkReader reader)
         {
             base.OnDeserialize(reader);
-            GameObject gameObject = reader.ReadGameObject();
+            GameObject riddenObject = reader.ReadGameObject();
 
 
-            if (gameObject) riddenBody = gameObject.GetComponent<CharacterBody>();
+            if (riddenObject) riddenBody = riddenObject.GetComponent<CharacterBody>();
 
         }
     }

@@ -52,7 +52,7 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
 
         public override void FixedUpdate()
         {
-            CharacterBody grabbedBody = FireOverlap();
+            CharacterBody grabbedBody = FindGrabTarget();
             if(isAuthority && grabbedBody != null)
             {
                 Util.PlaySound("Play_Tick_Grab", gameObject);
@@ -77,7 +77,7 @@ namespace EnemiesExpanded.Enemies.Tick.SkillStates
         /// Returns the body of the best-ranked target, or null when nothing qualifies or the
         /// hurtbox has no health component.
         /// </summary>
-        private CharacterBody FireOverlap()
+        private CharacterBody FindGrabTarget()
         {
             bullseyeSearch.RefreshCandidates();
             if (bullseyeSearch.GetResults().Count() > 0)
