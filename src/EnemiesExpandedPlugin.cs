@@ -18,7 +18,7 @@ using UnityEngine.AddressableAssets;
 namespace EnemiesExpanded
 {
     [NetworkCompatibility(CompatibilityLevel.EveryoneMustHaveMod, VersionStrictness.EveryoneNeedSameModVersion)]
-    [BepInPlugin("com.welreren.EnemiesExpanded", "EnemiesExpanded", "1.0.0")]
+    [BepInPlugin(MODUID, MODNAME, MODVERSION)]
     public class EnemiesExpandedPlugin : BaseUnityPlugin
     {
         public static EnemiesExpandedPlugin instance;

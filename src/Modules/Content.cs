@@ -68,7 +68,7 @@ namespace EnemiesExpanded.Modules
             return soundEventDef;
         }
 
-        internal static UnlockableDef CreateAndAddUnlockbleDef(string identifier, string nameToken)
+        internal static UnlockableDef CreateAndAddUnlockableDef(string identifier, string nameToken)
         {
             UnlockableDef unlockableDef = ScriptableObject.CreateInstance<UnlockableDef>();
             unlockableDef.name = identifier;

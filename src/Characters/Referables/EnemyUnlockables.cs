@@ -9,7 +9,7 @@ namespace EnemiesExpanded.Characters.Referables
         public static void Init()
         {
             // The second string matches the WELRERENTICK_UNLOCKABLE text key added in EnemyTokens.
-            tickLog = Modules.Content.CreateAndAddUnlockbleDef("Log.Tick", "WELRERENTICK_UNLOCKABLE");
+            tickLog = Modules.Content.CreateAndAddUnlockableDef("Log.Tick", "WELRERENTICK_UNLOCKABLE");
         }
     }
 }
